@@ -85,7 +85,7 @@ public class WorldManipulation : MonoBehaviour
     void GodMode () {
 
         if (godMode == true) {
-            
+            player.GetComponent<PlayerMovement>().invulnerable = true;
         }
 
     }
