@@ -151,7 +151,7 @@ namespace UnityEngine
 
     public static class Application
     {
-        public static bool quit { get; private set; }
+        public static bool quit { get; internal set; }
         /// <summary>Ends the run: prints quit; the host stops.</summary>
         public static void Quit() { Console.WriteLine("quit"); quit = true; }
     }

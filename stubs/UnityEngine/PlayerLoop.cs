@@ -162,6 +162,20 @@ namespace UnityEngine.PlayerLoop
 
         public static void QueueKey(KeyCode key) => keyEvents.Add(key);
 
+        /// <summary>Host side: the engine's state as at a new start, for a host that runs the game again in one process.</summary>
+        public static void Reset()
+        {
+            DestroyAll();
+            Input.Clear();
+            Time.timeScale = 1f;
+            Application.quit = false;
+            AudioListener.pause = false;
+            AudioListener.volume = 1f;
+            Physics.gravity = new Vector3(0, -9.81f, 0);
+            Audio.Microphone.file = null;
+            PlayerPrefs.Reload();
+        }
+
         internal static void DestroyNow(Object o)
         {
             if (!o) return;
@@ -302,6 +316,7 @@ namespace UnityEngine
         static Dictionary<string, float> now = new Dictionary<string, float>(), before = new Dictionary<string, float>();
 
         public static void Set(string name, float value) => held[name] = value;
+        internal static void Clear() { held.Clear(); now.Clear(); before.Clear(); }
         internal static void NewFrame() { before = now; now = new Dictionary<string, float>(held); }
 
         public static float GetAxis(string name) => now.TryGetValue(name, out float v) ? v : 0f;

@@ -1,0 +1,53 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using UnityEngine;
+using UnityEngine.PlayerLoop;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+/// <summary>Each test starts the example afresh: cleared PlayerPrefs in a temporary file, the scripts' statics as at a new run.</summary>
+public abstract class Game : IDisposable
+{
+    readonly StringWriter output = new StringWriter();
+    readonly TextWriter console = Console.Out;
+    readonly string prefs = Path.GetTempFileName();
+
+    protected Game()
+    {
+        Environment.SetEnvironmentVariable("PLAYERPREFS_FILE", prefs);
+        foreach (FieldInfo f in typeof(PlayerMovement).Assembly.GetTypes().SelectMany(t => t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic)))
+            if (!f.IsLiteral && !f.IsInitOnly) f.SetValue(null, f.FieldType.IsValueType ? Activator.CreateInstance(f.FieldType) : null);
+        Engine.Reset();
+        PlayerPrefs.DeleteAll();
+        Console.SetOut(output);
+        Program.Start();
+    }
+
+    /// <summary>Runs example commands, one a line; returns what they printed.</summary>
+    protected string Run(string commands)
+    {
+        int from = output.GetStringBuilder().Length;
+        foreach (string line in commands.Split('\n')) Program.Run(line);
+        return output.ToString().Substring(from);
+    }
+
+    /// <summary>A new run of the program: what was saved is read back.</summary>
+    protected void Restart()
+    {
+        PlayerPrefs.Save();
+        Engine.Reset();
+        Program.Start();
+    }
+
+    protected static GameObject Find(string name) => GameObject.Find(name);
+    protected static T Get<T>(string name) => Find(name).GetComponent<T>();
+
+    public void Dispose()
+    {
+        Console.SetOut(console);
+        File.Delete(prefs);
+    }
+}
