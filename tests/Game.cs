@@ -42,6 +42,22 @@ public abstract class Game : IDisposable
         Program.Start();
     }
 
+    /// <summary>Level 1 after the tutorial (or at the given checkpoint), the player standing at (x, 0.4, z) facing +z.</summary>
+    protected PlayerMovement Level(float x, float z, int checkpoint = 0)
+    {
+        PlayerPrefs.SetInt("CurrentLevel", 2);
+        PlayerPrefs.SetInt("Checkpoint", checkpoint);
+        PlayerPrefs.SetFloat("PlayerX", x);
+        PlayerPrefs.SetFloat("PlayerY", 0.4f);
+        PlayerPrefs.SetFloat("PlayerZ", z);
+        UnityEngine.SceneManagement.SceneManager.LoadNow(2);
+        Run("frames 2");
+        return Get<PlayerMovement>("Player");
+    }
+
+    protected static T Field<T>(object o, string name) =>
+        (T)o.GetType().GetField(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).GetValue(o);
+
     protected static GameObject Find(string name) => GameObject.Find(name);
     protected static T Get<T>(string name) => Find(name).GetComponent<T>();
 

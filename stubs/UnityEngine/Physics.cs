@@ -127,6 +127,7 @@ namespace UnityEngine
             foreach (Rigidbody body in Object.FindObjectsOfType<Rigidbody>())
             {
                 if (body.isKinematic) continue;
+                StandOn(body);
                 if (body.useGravity) body.velocity += gravity * Engine.Step02;
                 for (int axis = 0; axis < 3; axis++)
                 {
@@ -190,6 +191,15 @@ namespace UnityEngine
                 }
             }
             return null;
+        }
+
+        /// <summary>A body sunk into a solid collider below it (a collider that grew) is lifted onto it.</summary>
+        static void StandOn(Rigidbody body)
+        {
+            foreach (Collider c in body.GetComponents<Collider>().Where(c => c.Live && !c.isTrigger))
+                foreach (Collider other in All())
+                    if (!other.isTrigger && other.gameObject != body.gameObject && Overlap(c.Min, c.Max, other) && c.Min.y < other.Max.y && c.Center.y + c.transform.position.y > other.Max.y)
+                        body.transform.position += new Vector3(0, other.Max.y - c.Min.y, 0);
         }
 
         static float Depth(Vector3 min, Vector3 max, Collider b)

@@ -79,8 +79,11 @@ namespace UnityEngine.PlayerLoop
             }
             if (m == null) return;
             try { m.Invoke(c, args); }
-            catch (TargetInvocationException e) { Debug.LogError(type.Name + "." + message + ": " + e.InnerException); }
+            catch (TargetInvocationException e) { LogError(type.Name + "." + message, e.InnerException); }
         }
+
+        static void LogError(string where, Exception x) =>
+            Debug.LogError(where + ": " + x.GetType().Name + ": " + x.Message + " " + x.StackTrace?.Split('\n')[0].Trim());
 
         /// <summary>Sends a message to every behaviour of an object, enabled or not.</summary>
         internal static void SendAll(GameObject g, string message, object arg)
@@ -108,7 +111,7 @@ namespace UnityEngine.PlayerLoop
             c.wait = null;
             bool more;
             try { more = c.routine.MoveNext(); }
-            catch (Exception e) { Debug.LogError("coroutine: " + e); more = false; }
+            catch (Exception e) { LogError("coroutine " + c.owner.GetType().Name, e); more = false; }
             if (!more) { c.dead = true; return; }
             c.wait = c.routine.Current;
             if (c.wait is WaitForSeconds w) c.until = Time.time + w.seconds;
@@ -269,7 +272,7 @@ namespace UnityEngine.PlayerLoop
                 bool engine = t.Assembly == typeof(Engine).Assembly;
                 foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                 {
-                    if (!engine && !(f.IsPublic && !f.IsNotSerialized) && f.GetCustomAttribute<SerializeField>() == null) continue;
+                    if (!engine && !(f.IsPublic && f.GetCustomAttribute<NonSerializedAttribute>() == null) && f.GetCustomAttribute<SerializeField>() == null) continue;
                     f.SetValue(to, Remap(f.GetValue(from), map));
                 }
             }

@@ -34,6 +34,7 @@ namespace UnityEngine.UI
         float from = 1f, to = 1f, start, duration;
         public void SetAlpha(float alpha) { from = to = alpha; duration = 0; }
         public float GetAlpha() => duration <= 0 || Time.time >= start + duration ? to : from + (to - from) * (Time.time - start) / duration;
+        public override string ToString() => "alpha " + GetAlpha();
         internal void Fade(float alpha, float seconds) { from = GetAlpha(); to = alpha; start = Time.time; duration = seconds; }
     }
 
