@@ -51,7 +51,7 @@ public static partial class Scenes
         GameObject lean = Make("Lean", player);
         foreach (string side in new[] { "Lean Left", "Lean Right" }) { Add<Camera>(Make(side, lean, side == "Lean Left" ? -0.5f : 0.5f, 1.4f, 0)); lean.transform.GetChild(lean.transform.childCount - 1).gameObject.SetActive(false); }
         GameObject mic = Make("Microphone", player, 0, 1.4f, 0);
-        Echo(mic, echo, 10, 5).ignoreLayer = true;
+        Echo(mic, echo, 10, 1).ignoreLayer = true;
         Add<MicrophoneInput>(mic);
 
         GameObject world = Make("World");

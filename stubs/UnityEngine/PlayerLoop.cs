@@ -171,6 +171,7 @@ namespace UnityEngine.PlayerLoop
             DestroyAll();
             Input.Clear();
             Time.timeScale = 1f;
+            Time.time = Time.realtimeSinceStartup = Time.levelLoadTime = fixedTime = 0f;
             Application.quit = false;
             AudioListener.pause = false;
             AudioListener.volume = 1f;
