@@ -70,8 +70,6 @@ public class AIMovement : MonoBehaviour {
     }
 
     void FixedUpdate () {
-        PauseMovement();
-
         currentPos = transform.position;
         goingTo = nav.destination;
 
@@ -126,6 +124,9 @@ public class AIMovement : MonoBehaviour {
         {
             checking = false;
         }
+
+        // Last, so a pause overrides the speed set above.
+        PauseMovement();
     }
 
     void OnTriggerEnter(Collider other)
