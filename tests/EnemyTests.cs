@@ -102,6 +102,19 @@ public class EnemyTests : Game
     }
 
     [Fact]
+    public void SearchingEnemyFindsThePlayerUnderATable()
+    {
+        Level(-20, 1.3f);
+        Run("press Crouch\nset \"Enemy 1\" Transform position -20,0.4,-3.5\nframes 3");
+        Assert.True(Get<AIMovement>("Enemy 1").chasing);
+        Run("axis Vertical 1\nframes 40\naxis Vertical 0\nframes 5");
+        Assert.Null(Find("Enemy 1"));
+        Assert.Equal("Crawling", Get<Animator>("Grabber").state);
+        Run("frames 110");
+        Assert.NotNull(Find("Game Over"));
+    }
+
+    [Fact]
     public void AlertingEchoSendsTheNearestEnemyWithOneAlertSound()
     {
         Level(0, 0);
