@@ -134,8 +134,10 @@ namespace UnityEngine
                     if (body.velocity[axis] == 0f) continue;
                     Vector3 move = Vector3.zero;
                     move[axis] = body.velocity[axis] * Engine.Step02;
-                    Collider blocker = Blocker(body, move);
+                    Collider blocker = Blocker(body, move, out float reach);
                     if (blocker == null) { body.transform.position += move; continue; }
+                    move[axis] = reach;
+                    body.transform.position += move;
                     Vector3 v = body.velocity;
                     v[axis] = 0f;
                     body.velocity = v;
@@ -176,10 +178,13 @@ namespace UnityEngine
             if (pair.b.Live) Engine.SendAll(pair.b.gameObject, message, collision ? new Collision { collider = pair.a } : pair.a);
         }
 
-        /// <summary>A solid collider outside the body's object that the move would newly overlap, or overlap deeper.</summary>
-        static Collider Blocker(Rigidbody body, Vector3 move)
+        /// <summary>A solid collider outside the body's object that the move would newly overlap, or overlap deeper;
+        /// reach is how far the body can go along the move before it touches that collider.</summary>
+        static Collider Blocker(Rigidbody body, Vector3 move, out float reach)
         {
             Collider[] own = body.GetComponents<Collider>().Where(c => c.Live && !c.isTrigger).ToArray();
+            int axis = move.x != 0 ? 0 : move.y != 0 ? 1 : 2;
+            reach = 0f;
             foreach (Collider other in All())
             {
                 if (other.isTrigger || other.gameObject == body.gameObject) continue;
@@ -187,7 +192,10 @@ namespace UnityEngine
                 {
                     Vector3 min = c.Min, max = c.Max;
                     if (!Overlap(min + move, max + move, other)) continue;
-                    if (!Overlap(min, max, other) || Depth(min + move, max + move, other) > Depth(min, max, other) + 1e-6f) return other;
+                    if (Overlap(min, max, other) && Depth(min + move, max + move, other) <= Depth(min, max, other) + 1e-6f) continue;
+                    float gap = move[axis] > 0 ? other.Min[axis] - max[axis] : other.Max[axis] - min[axis];
+                    reach = gap * move[axis] > 0 ? gap : 0f;
+                    return other;
                 }
             }
             return null;
