@@ -42,7 +42,7 @@ public abstract class Game : IDisposable
         Program.Start();
     }
 
-    /// <summary>Level 1 after the tutorial (or at the given checkpoint), the player standing at (x, 0.4, z) facing +z.</summary>
+    /// <summary>Level 1 at the given checkpoint (0: after the tutorial; -1: the intro), the player standing at (x, 0.4, z) facing +z.</summary>
     protected PlayerMovement Level(float x, float z, int checkpoint = 0)
     {
         PlayerPrefs.SetInt("CurrentLevel", 2);
@@ -52,7 +52,7 @@ public abstract class Game : IDisposable
         PlayerPrefs.SetFloat("PlayerZ", z);
         UnityEngine.SceneManagement.SceneManager.LoadNow(2);
         Run("frames 2");
-        return Get<PlayerMovement>("Player");
+        return Find("Player")?.GetComponent<PlayerMovement>();
     }
 
     protected static T Field<T>(object o, string name) =>

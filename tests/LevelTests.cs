@@ -35,10 +35,7 @@ public class LevelTests : Game
     [Fact]
     public void IntroCutsceneThenTutorialSkip()
     {
-        PlayerPrefs.SetInt("CurrentLevel", 2);
-        PlayerPrefs.SetInt("Checkpoint", -1);
-        SceneManager.LoadNow(2);
-        Run("frames 2");
+        Level(0, 0, -1);
         Assert.NotNull(Find("Cutscene"));
         Assert.Null(Find("Player"));
         Assert.Null(Find("Objective"));
@@ -61,10 +58,8 @@ public class LevelTests : Game
     [Fact]
     public void TutorialPlayStartsAtTheBeginning()
     {
-        PlayerPrefs.SetInt("CurrentLevel", 2);
-        PlayerPrefs.SetInt("Checkpoint", -1);
-        SceneManager.LoadNow(2);
-        Run("frames 2\npress Esc\nclick Play\nframes 1");
+        Level(0, 0, -1);
+        Run("press Esc\nclick Play\nframes 1");
         Assert.Equal(-13f, Pos("Player").x, 2);
         Assert.True(PlayerMovement.playerMovementEnabled);
     }
