@@ -49,7 +49,12 @@ public static partial class Scenes
         Echo(Make("Footsteps", player, 0, -0.3f, 0), echo, 3.35f, 3.1f).ignoreLayer = true;
         Make("Inventory", player);
         GameObject lean = Make("Lean", player);
-        foreach (string side in new[] { "Lean Left", "Lean Right" }) { Add<Camera>(Make(side, lean, side == "Lean Left" ? -0.5f : 0.5f, 1.4f, 0)); lean.transform.GetChild(lean.transform.childCount - 1).gameObject.SetActive(false); }
+        foreach (string side in new[] { "Lean Left", "Lean Right" })
+        {
+            GameObject leanCam = Make(side, lean, side == "Lean Left" ? -0.5f : 0.5f, 1.4f, 0);
+            Add<Camera>(leanCam);
+            leanCam.SetActive(false);
+        }
         GameObject mic = Make("Microphone", player, 0, 1.4f, 0);
         Echo(mic, echo, 10, 1).ignoreLayer = true;
         Add<MicrophoneInput>(mic);
@@ -135,8 +140,9 @@ public static partial class Scenes
         Add<RotateTest>(Make("Rotator", null, 0, 5, 45), "rotation", Quaternion.Euler(0, 90, 0));
         Add<FollowTarget>(Make("Map Camera"), "target", player.transform);
         Add<ForcedReset>(Make("Reset"));
-        Echo(Make("Check Echo", null, 0, 0.4f, -10), echo, 5, 4);
-        Add<CheckEcho>(Find("Check Echo"));
+        GameObject checkEcho = Make("Check Echo", null, 0, 0.4f, -10);
+        Echo(checkEcho, echo, 5, 4);
+        Add<CheckEcho>(checkEcho);
         GameObject awake = Make("Awake Echo", null, 0, 0.4f, -12);
         Echo(awake, echo, 5, 4);
         Add<AwakeEcho>(awake);
@@ -144,8 +150,6 @@ public static partial class Scenes
         Enemies(echo, player);
         LevelUI(player, keycards);
     }
-
-    static GameObject Find(string name) => GameObject.Find(name);
 
     /// <summary>Two enemies on their own ground, one posted, and the AlertManager listing both.</summary>
     static void Enemies(GameObject echo, GameObject player)

@@ -110,7 +110,12 @@ public static partial class Scenes
         foreach (Button b in carousel)
         {
             GameObject glow = Make("Echo " + b.name, b.gameObject, 960, 600);
-            foreach (float side in new[] { -1f, 1f }) { Echo(Make("Side", glow, 960 + side * 150, 600), echo, 5, 3); Add<AwakeEcho>(glow.transform.GetChild(glow.transform.childCount - 1).gameObject); }
+            foreach (float side in new[] { -1f, 1f })
+            {
+                GameObject sideEcho = Make("Side", glow, 960 + side * 150, 600);
+                Echo(sideEcho, echo, 5, 3);
+                Add<AwakeEcho>(sideEcho);
+            }
             glow.SetActive(false);
             Add<UIEcho>(b.gameObject, "echo", glow);
             b.gameObject.SetActive(b == carousel[0]);

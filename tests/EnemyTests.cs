@@ -6,7 +6,6 @@ using Xunit;
 
 public class EnemyTests : Game
 {
-    static Vector3 Pos(string name) => Find(name).transform.position;
     static string At(Vector3 p) => p.x.ToString(System.Globalization.CultureInfo.InvariantCulture) + ",0.4," + p.z.ToString(System.Globalization.CultureInfo.InvariantCulture);
 
     [Fact]

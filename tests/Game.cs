@@ -59,6 +59,7 @@ public abstract class Game : IDisposable
         (T)o.GetType().GetField(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).GetValue(o);
 
     protected static GameObject Find(string name) => GameObject.Find(name);
+    protected static Vector3 Pos(string name) => Find(name).transform.position;
     protected static T Get<T>(string name) => Find(name).GetComponent<T>();
 
     public void Dispose()

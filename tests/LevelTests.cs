@@ -9,7 +9,6 @@ using Xunit;
 
 public class LevelTests : Game
 {
-    static Vector3 Pos(string name) => Find(name).transform.position;
     static SpawnEcho[] Echoes => UnityEngine.Object.FindObjectsOfType<SpawnEcho>();
 
     [Fact]

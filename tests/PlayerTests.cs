@@ -4,8 +4,6 @@ using Xunit;
 
 public class PlayerTests : Game
 {
-    static Vector3 Pos(string name) => Find(name).transform.position;
-    static int Echoes => Object.FindObjectsOfType<SpawnEcho>().Length;
 
     [Fact]
     public void WalkLookSprintCrouchAndLean()

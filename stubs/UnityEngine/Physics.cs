@@ -124,17 +124,18 @@ namespace UnityEngine
         internal static void Simulate()
         {
             var touching = new HashSet<(Collider, Collider)>();
+            Collider[] all = All();
             foreach (Rigidbody body in Object.FindObjectsOfType<Rigidbody>())
             {
                 if (body.isKinematic) continue;
-                StandOn(body);
+                StandOn(body, all);
                 if (body.useGravity) body.velocity += gravity * Engine.Step02;
                 for (int axis = 0; axis < 3; axis++)
                 {
                     if (body.velocity[axis] == 0f) continue;
                     Vector3 move = Vector3.zero;
                     move[axis] = body.velocity[axis] * Engine.Step02;
-                    Collider blocker = Blocker(body, move, out float reach);
+                    Collider blocker = Blocker(body, move, all, out float reach);
                     if (blocker == null) { body.transform.position += move; continue; }
                     move[axis] = reach;
                     body.transform.position += move;
@@ -146,7 +147,6 @@ namespace UnityEngine
             }
             foreach (AI.NavMeshAgent agent in Object.FindObjectsOfType<AI.NavMeshAgent>()) if (agent.enabled) agent.Move(Engine.Step02);
 
-            Collider[] all = All();
             for (int i = 0; i < all.Length; i++)
                 for (int j = i + 1; j < all.Length; j++)
                     if (all[i].gameObject != all[j].gameObject && Overlap(all[i].Min, all[i].Max, all[j])) touching.Add(Pair(all[i], all[j]));
@@ -180,12 +180,12 @@ namespace UnityEngine
 
         /// <summary>A solid collider outside the body's object that the move would newly overlap, or overlap deeper;
         /// reach is how far the body can go along the move before it touches that collider.</summary>
-        static Collider Blocker(Rigidbody body, Vector3 move, out float reach)
+        static Collider Blocker(Rigidbody body, Vector3 move, Collider[] all, out float reach)
         {
             Collider[] own = body.GetComponents<Collider>().Where(c => c.Live && !c.isTrigger).ToArray();
             int axis = move.x != 0 ? 0 : move.y != 0 ? 1 : 2;
             reach = 0f;
-            foreach (Collider other in All())
+            foreach (Collider other in all)
             {
                 if (other.isTrigger || other.gameObject == body.gameObject) continue;
                 foreach (Collider c in own)
@@ -202,10 +202,10 @@ namespace UnityEngine
         }
 
         /// <summary>A body sunk into a solid collider below it (a collider that grew) is lifted onto it.</summary>
-        static void StandOn(Rigidbody body)
+        static void StandOn(Rigidbody body, Collider[] all)
         {
             foreach (Collider c in body.GetComponents<Collider>().Where(c => c.Live && !c.isTrigger))
-                foreach (Collider other in All())
+                foreach (Collider other in all)
                     if (!other.isTrigger && other.gameObject != body.gameObject && Overlap(c.Min, c.Max, other) && c.Min.y < other.Max.y && c.Center.y + c.transform.position.y > other.Max.y)
                         body.transform.position += new Vector3(0, other.Max.y - c.Min.y, 0);
         }
