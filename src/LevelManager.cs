@@ -62,6 +62,7 @@ public class LevelManager : MonoBehaviour
                 saveCanvas.SetActive(false);
                 saving = false;
                 timer = 0;
+                return;
             }
 
             if (timer2 < 1f) {
