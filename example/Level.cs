@@ -55,7 +55,7 @@ public static partial class Scenes
             Add<Camera>(leanCam);
             leanCam.SetActive(false);
         }
-        GameObject mic = Make("Microphone", player, 0, 1.4f, 0);
+        GameObject mic = Make("Player Microphone", player, 0, 1.4f, 0);
         Echo(mic, echo, 10, 1).ignoreLayer = true;
         Add<MicrophoneInput>(mic);
 
@@ -100,7 +100,7 @@ public static partial class Scenes
             Add<Keycard>(keycards[i], "number", i, "clip", Clip("keycard"));
             Lit(keycards[i]);
         }
-        Add<Checkpoint>(Box("Checkpoint", null, 30, 0.4f, 3, 2, 2, 1, trigger: true), "checkNumber", 1);
+        Add<Checkpoint>(Box("Checkpoint", null, 30, 0.4f, 3, 2, 2, 1, trigger: true), "checkNumber", 2);
         Add<ObjectiveUpdate>(Box("Objective Pickup", null, 34, 0.4f, 3, 2, 2, 1, trigger: true), "objective", 1);
 
         // Things to grab at x = 38 and 42, on shelves; an obstacle at x = 35.5; the radio at x = 46.
@@ -212,7 +212,8 @@ public static partial class Scenes
         Add<Text>(Make("Hint Text", Make("Hint", gameOver)));
 
         GameObject finish = Panel("Level Finish", ui, "Level finished");
-        Button("Next", finish, 960, 600, victory.Save, () => load.Load(UnityEngine.SceneManagement.SceneManager.GetActiveScene().buildIndex == 3 ? 0 : 1));
+        if (UnityEngine.SceneManagement.SceneManager.GetActiveScene().buildIndex == 3) Button("Next", finish, 960, 600, () => load.Load(0));
+        else Button("Next", finish, 960, 600, victory.Save, () => load.Load(1));
         Button("Menu", finish, 960, 500, () => load.Load(0));
 
         GameObject objective = Make("Objective", ui);

@@ -45,7 +45,7 @@ public static class Program
                 case "press": Input.Set(w[1], 1f); Frames(1); Input.Set(w[1], 0f); Frames(1); break;
                 case "axis": Input.Set(w[1], Number(w[2])); break;
                 case "key": Engine.QueueKey(Enum.Parse<KeyCode>(w[1])); break;
-                case "click": Find(w[1])?.GetComponent<Button>().onClick.Invoke(); break;
+                case "click": (w.Length > 1 ? Find(w[1]) : EventSystem.current.pointerOverGameObject)?.GetComponent<Button>()?.onClick.Invoke(); break;
                 case "pointer": EventSystem.current.MovePointer(new Vector2(Number(w[1]), Number(w[2]))); break;
                 case "set": Set(Component(Find(w[1]), w[2]), w[3], w[4]); break;
                 case "mic": Microphone.file = w[1]; break;

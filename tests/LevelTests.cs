@@ -104,11 +104,13 @@ public class LevelTests : Game
         Assert.Equal(-1, PlayerPrefs.GetInt("Checkpoint"));
         Assert.Contains("scene: 3 Level 2", Run("frames 101"));
 
-        Level(54, 1);
-        Run("axis Vertical 1\nframes 40");
+        Run("frames 2\nset Player Transform position 54,0.4,1\naxis Vertical 1\nframes 40");
         Assert.NotNull(Find("Level Finish"));
         Assert.Equal(0f, Time.timeScale);
-        Assert.Contains("scene: 0 Main Menu", Run("click Menu\nframes 1"));
+        string menu = Run("click Next\nframes 2");
+        Assert.Contains("scene: 0 Main Menu", menu);
+        Assert.DoesNotContain("error", menu);
+        Assert.Equal(3, PlayerPrefs.GetInt("LevelUnlocked"));
     }
 
     [Fact]

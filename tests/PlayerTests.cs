@@ -148,12 +148,12 @@ public class PlayerTests : Game
         Assert.False(player.keycard[1].activeSelf);
         Run("frames 20");
         Assert.NotNull(Find("Save Notice"));
-        Run("frames 150");
+        Assert.DoesNotContain("error", Run("frames 150"));
         Assert.Null(Find("Save Notice"));
 
-        player = Level(30, 1, 0);
+        player = Level(30, 1, 1);
         Run("axis Vertical 1\nframes 50\naxis Vertical 0\nframes 1");
-        Assert.Equal(1, PlayerPrefs.GetInt("Checkpoint"));
+        Assert.Equal(2, PlayerPrefs.GetInt("Checkpoint"));
         Assert.Null(Find("Checkpoint"));
         float z = PlayerPrefs.GetFloat("PlayerZ");
         UnityEngine.SceneManagement.SceneManager.LoadNow(2);
@@ -161,8 +161,8 @@ public class PlayerTests : Game
         player = Get<PlayerMovement>("Player");
         Assert.Equal(z, Pos("Player").z, 1);
         Assert.NotNull(player.keycard[0]);
-        Assert.NotNull(player.keycard[1]);
-        Assert.Null(player.keycard[2]);
+        Assert.NotNull(player.keycard[2]);
+        Assert.Null(Find("Keycard 2"));
     }
 
     [Fact]

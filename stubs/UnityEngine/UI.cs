@@ -85,6 +85,8 @@ namespace UnityEngine.EventSystems
         public GameObject firstSelectedGameObject;
         GameObject selected, pointerOver;
         public GameObject currentSelectedGameObject => selected;
+        /// <summary>Host side: the object the pointer last entered.</summary>
+        public GameObject pointerOverGameObject => pointerOver;
 
         void OnEnable() { current = this; }
         void OnDisable() { if (current == this) current = null; }
