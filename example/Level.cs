@@ -151,9 +151,11 @@ public static partial class Scenes
         LevelUI(player, keycards);
     }
 
-    /// <summary>Two enemies on their own ground, one posted, and the AlertManager listing both.</summary>
+    /// <summary>Two enemies on their own ground, one posted, and the AlertManager listing both. Each enemy's
+    /// vision trigger (layer 10) and the Location markers (layer 11) never meet, as the project's physics settings keep them.</summary>
     static void Enemies(GameObject echo, GameObject player)
     {
+        Physics.IgnoreLayerCollision(10, 11, true);
         var distances = new PointDistance[2];
         for (int i = 0; i < 2; i++)
         {
@@ -166,7 +168,7 @@ public static partial class Scenes
             GameObject mesh = Box("Mesh", model, x, 0.4f, 0, 0.8f, 1.8f, 0.8f, "Enemy", true, 2);
             Add<SkinnedMeshRenderer>(mesh, "sharedMaterial", Glow("Enemy"), "enabled", false);
             Add<Locatable>(mesh, "glow", Glow("Glow"), "color", new Color(1f, 0.2f, 0.2f));
-            GameObject location = Box("Location " + (i + 1), null, x, 0, 0, 1, 1, 1, trigger: true, layer: 2);
+            GameObject location = Box("Location " + (i + 1), null, x, 0, 0, 1, 1, 1, trigger: true, layer: 11);
             Add<AIMovement>(enemy, "speed", 1.5f, "posted", i == 1, "location", location.transform, "alertSFX", Clip("alert", 1.5f));
             Add<AIVision>(enemy, "locatedSFX", new[] { Clip("located") }, "lostSFX", new[] { Clip("lost") });
             Add<EnemyEcho>(enemy, "moving", true, "walkSpeed", 0f, "model", model.transform);
@@ -174,7 +176,7 @@ public static partial class Scenes
             distances[i] = Add<PointDistance>(enemy);
             Add<Rigidbody>(enemy, "isKinematic", true);
             Add<CapsuleCollider>(enemy, "height", 1.8f);
-            Add<BoxCollider>(enemy, "size", new Vector3(10, 2, 10), "isTrigger", true);
+            Box("Vision", enemy, x, 0.4f, 0, 10, 2, 10, trigger: true, layer: 10);
         }
         Add<AlertManager>(Make("Alert Manager"), "enemies", distances);
     }

@@ -18,6 +18,7 @@ public class EnemyTests : Game
         Assert.True(Vector3.Distance(first, Pos("Enemy 1")) <= 10.5f);
         for (int i = 0; i < 500 && nav.destination == first; i++) Run("frames 1");
         Assert.NotEqual(first, nav.destination);
+        Assert.True(Vector3.Distance(new Vector3(first.x, 0.4f, first.z), Pos("Enemy 1")) < 1);
         Assert.Equal(Get<AIMovement>("Enemy 1").goingTo, Pos("Location 1"));
         Assert.True(Vector3.Distance(nav.destination, Pos("Enemy 1")) <= 10.5f);
 
@@ -133,17 +134,22 @@ public class EnemyTests : Game
     }
 
     [Fact]
-    public void EnemyOpensDoorsThatCloseAgainAndSilencesNoisemakers()
+    public void EnemyOpensDoorsThatCloseAgain()
     {
         Level(42, 1);
         Assert.Contains("audio: door open", Run("set \"Enemy 1\" Transform position 10,0.4,3\nframes 2"));
         Assert.True(Get<BoxCollider>("Door").isTrigger);
         Run("frames 110");
         Assert.False(Get<BoxCollider>("Door").isTrigger);
+    }
 
-        Run("press Interact\npress Use\npress Interact\nframes 60");
-        Assert.True(Get<Noisemaker>("Noisemaker").noiseMakerOn);
-        Run("set \"Enemy 1\" Transform position " + At(Pos("Noisemaker")) + "\nframes 2");
+    [Fact]
+    public void PostedEnemyLuredByANoisemakerSilencesItAndGoesBackToItsPost()
+    {
+        Level(140, 20);
+        Run("set Noisemaker Noisemaker noiseMakerOn true\nset Noisemaker Transform position 120,0.14,9.5\nframes 500");
         Assert.False(Get<Noisemaker>("Noisemaker").noiseMakerOn);
+        Run("frames 300");
+        Assert.Equal((120f, 0f), (Pos("Enemy 2").x, Pos("Enemy 2").z));
     }
 }

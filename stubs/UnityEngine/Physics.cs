@@ -81,6 +81,17 @@ namespace UnityEngine
         public const int DefaultRaycastLayers = ~(1 << 2);
         public static Vector3 gravity = new Vector3(0, -9.81f, 0);
         internal static readonly HashSet<(Collider, Collider)> contacts = new HashSet<(Collider, Collider)>();
+        static readonly HashSet<(int, int)> ignoredLayers = new HashSet<(int, int)>();
+
+        /// <summary>Colliders on the two layers stop touching, as the project's layer collision matrix sets.</summary>
+        public static void IgnoreLayerCollision(int layer1, int layer2, bool ignore)
+        {
+            if (ignore) ignoredLayers.Add(Layers(layer1, layer2)); else ignoredLayers.Remove(Layers(layer1, layer2));
+        }
+
+        static (int, int) Layers(int a, int b) => (Math.Min(a, b), Math.Max(a, b));
+
+        static bool Meet(Collider a, Collider b) => !ignoredLayers.Contains(Layers(a.gameObject.layer, b.gameObject.layer));
 
         internal static void Drop(Collider c) => contacts.RemoveWhere(p => p.Item1 == c || p.Item2 == c);
 
@@ -147,9 +158,12 @@ namespace UnityEngine
             }
             foreach (AI.NavMeshAgent agent in Object.FindObjectsOfType<AI.NavMeshAgent>()) if (agent.enabled) agent.Move(Engine.Step02);
 
+            // Colliders of one Rigidbody are one body and never touch each other.
+            Rigidbody[] bodies = all.Select(c => c.attachedRigidbody).ToArray();
             for (int i = 0; i < all.Length; i++)
                 for (int j = i + 1; j < all.Length; j++)
-                    if (all[i].gameObject != all[j].gameObject && Overlap(all[i].Min, all[i].Max, all[j])) touching.Add(Pair(all[i], all[j]));
+                    if (all[i].gameObject != all[j].gameObject && (bodies[i] == null || bodies[i] != bodies[j]) && Meet(all[i], all[j]) && Overlap(all[i].Min, all[i].Max, all[j]))
+                        touching.Add(Pair(all[i], all[j]));
 
             foreach (var pair in contacts.ToArray())
                 if (!pair.Item1.Live || !pair.Item2.Live) contacts.Remove(pair);
@@ -173,9 +187,18 @@ namespace UnityEngine
 
         static void Tell((Collider a, Collider b) pair, string message)
         {
-            bool collision = message == "OnCollisionEnter";
-            if (pair.a.Live) Engine.SendAll(pair.a.gameObject, message, collision ? new Collision { collider = pair.b } : pair.b);
-            if (pair.b.Live) Engine.SendAll(pair.b.gameObject, message, collision ? new Collision { collider = pair.a } : pair.a);
+            Tell(pair.a, pair.b, message);
+            Tell(pair.b, pair.a, message);
+        }
+
+        /// <summary>The message goes to the collider's object and, once, to the object of the Rigidbody it belongs to.</summary>
+        static void Tell(Collider self, Collider other, string message)
+        {
+            if (!self.Live) return;
+            object arg = message == "OnCollisionEnter" ? new Collision { collider = other } : other;
+            Rigidbody body = self.attachedRigidbody;
+            Engine.SendAll(self.gameObject, message, arg);
+            if (body != null && body.gameObject != self.gameObject) Engine.SendAll(body.gameObject, message, arg);
         }
 
         /// <summary>A solid collider outside the body's object that the move would newly overlap, or overlap deeper;
@@ -191,7 +214,7 @@ namespace UnityEngine
                 foreach (Collider c in own)
                 {
                     Vector3 min = c.Min, max = c.Max;
-                    if (!Overlap(min + move, max + move, other)) continue;
+                    if (!Meet(c, other) || !Overlap(min + move, max + move, other)) continue;
                     if (Overlap(min, max, other) && Depth(min + move, max + move, other) <= Depth(min, max, other) + 1e-6f) continue;
                     float gap = move[axis] > 0 ? other.Min[axis] - max[axis] : other.Max[axis] - min[axis];
                     reach = gap * move[axis] > 0 ? gap : 0f;
@@ -206,7 +229,7 @@ namespace UnityEngine
         {
             foreach (Collider c in body.GetComponents<Collider>().Where(c => c.Live && !c.isTrigger))
                 foreach (Collider other in all)
-                    if (!other.isTrigger && other.gameObject != body.gameObject && Overlap(c.Min, c.Max, other) && c.Min.y < other.Max.y && c.Center.y + c.transform.position.y > other.Max.y)
+                    if (!other.isTrigger && other.gameObject != body.gameObject && Meet(c, other) && Overlap(c.Min, c.Max, other) && c.Min.y < other.Max.y && c.Center.y + c.transform.position.y > other.Max.y)
                         body.transform.position += new Vector3(0, other.Max.y - c.Min.y, 0);
         }
 
