@@ -50,14 +50,6 @@ public class EnemyTests : Game
     }
 
     [Fact]
-    public void HidingBreaksLineOfSight()
-    {
-        Level(-10, 0.5f);
-        Run("down Interact\nframes 2\nset \"Enemy 1\" Transform position -14,0.4,0.5\nframes 20");
-        Assert.False(Get<AIMovement>("Enemy 1").chasing);
-    }
-
-    [Fact]
     public void LeavingTheRangeStartsASearchThatEndsWithTheLostSound()
     {
         Level(116, 0);

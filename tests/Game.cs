@@ -8,7 +8,8 @@ using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
-/// <summary>Each test starts the example afresh: cleared PlayerPrefs in a temporary file, the scripts' statics as at a new run.</summary>
+/// <summary>Each test starts the example afresh: cleared PlayerPrefs in a temporary file, the scripts' statics as at a new run;
+/// at its end the temporary files, the microphone's recording too, are deleted.</summary>
 public abstract class Game : IDisposable
 {
     readonly StringWriter output = new StringWriter();
@@ -66,5 +67,7 @@ public abstract class Game : IDisposable
     {
         Console.SetOut(console);
         File.Delete(prefs);
+        if (UnityEngine.Audio.Microphone.file != null) File.Delete(UnityEngine.Audio.Microphone.file);
+        UnityEngine.Audio.Microphone.file = null;
     }
 }

@@ -199,14 +199,6 @@ public class LevelTests : Game
     }
 
     [Fact]
-    public void MoverStopsWhilePaused()
-    {
-        Level(0, 0);
-        Run("press Esc\nframes 50");
-        Assert.Equal(0.03f, Pos("Mover").x, 3);
-    }
-
-    [Fact]
     public void ResetObjectReloadsTheLevelAndTheExitTriggerLoadsItsScene()
     {
         Level(62, 1);

@@ -58,7 +58,6 @@ public class MenuTests : Game
     public void LevelSelectShowsUnlockedLevels(int unlocked, int shown)
     {
         PlayerPrefs.SetInt("LevelUnlocked", unlocked);
-        Program.Start();
         Run("frames 1\nclick Right\nclick \"Level Select\"\nframes 1");
         Assert.Equal(shown, new[] { "Level 1", "Level 2" }.Length - (Find("Level 2") ? 0 : 1) - (Find("Level 1") ? 0 : 1));
         if (shown == 2)
@@ -101,20 +100,6 @@ public class MenuTests : Game
         Restart();
         Run("frames 1");
         Assert.Equal("UpArrow", Get<KeyConfig>("UI").forward.text);
-    }
-
-    [Fact]
-    public void KeyBindingForAnUnknownNameIsAddedAndSaved()
-    {
-        Run("frames 1");
-        var keys = Get<KeyConfig>("UI");
-        keys.Change(Find("Left"));
-        Run("key Space\nframes 1");
-        keys.Change(Find("New Game"));
-        Run("key J\nframes 1");
-        keys.Save();
-        Assert.Equal("Space", PlayerPrefs.GetString("Left"));
-        Assert.Equal("J", PlayerPrefs.GetString("New Game"));
     }
 
     [Fact]

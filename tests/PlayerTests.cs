@@ -12,7 +12,6 @@ public class PlayerTests : Game
         string output = Run("axis Vertical 1\nframes 50");
         Assert.InRange(Pos("Player").z, 1.9f, 2.1f);
         Assert.Contains("audio: footstep", output);
-        Assert.Equal(3.1f, Get<EchoAttributes>("Footsteps").echoRange);
         Run("axis Vertical 0\naxis \"Mouse X\" 1\naxis \"Mouse Y\" -1\nframes 30\naxis \"Mouse X\" 0\naxis \"Mouse Y\" 0\nframes 1");
         Assert.Equal(90f, Find("Player").transform.eulerAngles.y, 1);
         Assert.Equal(89f, Field<float>(Get<PlayerMovement>("Player"), "camPitch"));
@@ -26,7 +25,8 @@ public class PlayerTests : Game
         x = Pos("Player").x;
         Run("frames 100");
         Assert.InRange(Pos("Player").x - x, 3.8f, 4.2f);
-        Run("axis Sprint 0\naxis Vertical 0\nframes 60\npress Crouch\naxis Vertical 1");
+        Run("axis Sprint 0\nframes 60\naxis Vertical 0\nframes 60\npress Crouch\naxis Vertical 1");
+        Assert.Equal(3.1f, Get<EchoAttributes>("Footsteps").echoRange);
         x = Pos("Player").x;
         Run("frames 50");
         Assert.InRange(Pos("Player").x - x, 0.9f, 1.1f);
