@@ -20,8 +20,6 @@ namespace UnityEngine
     public class Texture2D : Texture
     {
         readonly Color[] pixels;
-        /// <summary>Set by the host; GetPixels32 throws when the texture is not readable.</summary>
-        public bool isReadable = true;
 
         public Texture2D(int width, int height)
         {
@@ -31,13 +29,9 @@ namespace UnityEngine
         }
 
         public void SetPixel(int x, int y, Color color) => pixels[y * width + x] = color;
-        public Color GetPixel(int x, int y) => pixels[Math.Clamp(y, 0, height - 1) * width + Math.Clamp(x, 0, width - 1)];
+        Color GetPixel(int x, int y) => pixels[Math.Clamp(y, 0, height - 1) * width + Math.Clamp(x, 0, width - 1)];
 
-        public Color32[] GetPixels32()
-        {
-            if (!isReadable) throw new UnityException("Texture '" + name + "' is not readable, the texture memory can not be accessed from scripts.");
-            return pixels.Select(p => (Color32)p).ToArray();
-        }
+        public Color32[] GetPixels32() => pixels.Select(p => (Color32)p).ToArray();
 
         public Color GetPixelBilinear(float u, float v)
         {
@@ -75,7 +69,6 @@ namespace UnityEngine
         public void SetFloat(string name, float value) => values[name] = value;
         public void SetTexture(string name, Texture value) => values[name] = value;
         public Vector4 GetVector(string name) => values.TryGetValue(name, out object v) ? (Vector4)v : default;
-        public float GetFloat(string name) => values.TryGetValue(name, out object v) ? (float)v : 0f;
         public Texture GetTexture(string name) => values.TryGetValue(name, out object v) ? (Texture)v : null;
         public override string ToString() =>
             name + " [" + string.Join(" ", keywords) + "] " + string.Join(", ", values.Select(v => v.Key + "=" + string.Format(CultureInfo.InvariantCulture, "{0}", v.Value)));
@@ -99,7 +92,7 @@ namespace UnityEngine
     }
     public class MeshRenderer : Renderer { }
     public class SkinnedMeshRenderer : Renderer { }
-    public class SpriteRenderer : Renderer { public Sprite sprite; }
+    public class SpriteRenderer : Renderer { }
 
     public class Projector : Behaviour
     {
@@ -118,7 +111,7 @@ namespace UnityEngine
 
     public class Camera : Behaviour
     {
-        public float fieldOfView = 60f;
+        float fieldOfView = 60f;
         /// <summary>A ray from the camera through the screen point.</summary>
         public Ray ScreenPointToRay(Vector3 pos)
         {
@@ -134,7 +127,7 @@ namespace UnityEngine
         public static int width = 1920, height = 1080;
     }
 
-    public enum CursorLockMode { None, Locked, Confined }
+    public enum CursorLockMode { None, Locked }
     public static class Cursor
     {
         public static bool visible = true;
@@ -174,7 +167,6 @@ namespace UnityEngine
 
     public class AudioSource : Behaviour
     {
-        public AudioClip clip;
         public static void PlayClipAtPoint(AudioClip clip, Vector3 position, float volume = 1f) =>
             Console.WriteLine(string.Format(CultureInfo.InvariantCulture, "audio: {0} at {1} volume {2}", clip ? clip.name : "null", position, volume));
     }
@@ -210,7 +202,7 @@ namespace UnityEngine
         }
 
         /// <summary>Host side: forgets the values in memory, so the next use reads the file again, as a new run does.</summary>
-        public static void Reload() => values = null;
+        internal static void Reload() => values = null;
         public static IEnumerable<KeyValuePair<string, object>> All => Values.OrderBy(v => v.Key, StringComparer.Ordinal);
 
         public static void DeleteAll() => Values.Clear();

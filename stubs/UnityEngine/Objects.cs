@@ -16,7 +16,7 @@ namespace UnityEngine
         public RequireComponent(Type type) { this.type = type; }
     }
 
-    public class UnityException : Exception { public UnityException(string message) : base(message) { } }
+    public class UnityException : Exception { }
 
     public enum Space { World, Self }
 
@@ -69,7 +69,6 @@ namespace UnityEngine
             Engine.objects.Add(this);
         }
 
-        public GameObject gameObject => this;
         public bool activeSelf => activeSelfFlag;
         public bool activeInHierarchy => activeSelfFlag && !asset && (transform.parent == null || transform.parent.gameObject.activeInHierarchy);
 
@@ -135,7 +134,6 @@ namespace UnityEngine
         public string tag { get => go.tag; set => go.tag = value; }
         public T GetComponent<T>() => go.GetComponent<T>();
         public T[] GetComponents<T>() => go.GetComponents<T>();
-        public Component GetComponent(Type type) => go.GetComponent(type);
         public T GetComponentInChildren<T>() => go.GetComponentInChildren<T>();
         public T GetComponentInParent<T>() => go.GetComponentInParent<T>();
     }

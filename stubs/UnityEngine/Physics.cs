@@ -13,36 +13,29 @@ namespace UnityEngine
         public bool enabled { get => enabledFlag; set { if (!value) Physics.Drop(this); enabledFlag = value; } }
         public bool isTrigger;
         internal virtual Vector3 Half => Vector3.zero;
-        internal virtual Vector3 Center => Vector3.zero;
-        internal Vector3 Min => transform.position + Center - Half;
-        internal Vector3 Max => transform.position + Center + Half;
+        internal Vector3 Min => transform.position - Half;
+        internal Vector3 Max => transform.position + Half;
         internal bool Live => enabled && !destroyed && go.activeInHierarchy;
         internal Rigidbody attachedRigidbody => GetComponentInParent<Rigidbody>();
     }
 
     public class BoxCollider : Collider
     {
-        public Vector3 center;
         public Vector3 size = Vector3.one;
         internal override Vector3 Half => size / 2f;
-        internal override Vector3 Center => center;
     }
 
     public class SphereCollider : Collider
     {
-        public Vector3 center;
         public float radius = 0.5f;
         internal override Vector3 Half => Vector3.one * radius;
-        internal override Vector3 Center => center;
     }
 
     public class CapsuleCollider : Collider
     {
-        public Vector3 center;
         public float radius = 0.5f;
         public float height = 2f;
         internal override Vector3 Half => new Vector3(radius, Math.Max(height / 2f, radius), radius);
-        internal override Vector3 Center => center;
     }
 
     public class Rigidbody : Component
@@ -59,14 +52,11 @@ namespace UnityEngine
     {
         public Collider collider;
         public Transform transform => collider.transform;
-        public GameObject gameObject => collider.gameObject;
     }
 
     public struct RaycastHit
     {
         public Collider collider;
-        public float distance;
-        public Vector3 point;
         public Transform transform => collider ? collider.transform : null;
     }
 
@@ -78,7 +68,7 @@ namespace UnityEngine
 
     public static class Physics
     {
-        public const int DefaultRaycastLayers = ~(1 << 2);
+        const int DefaultRaycastLayers = ~(1 << 2);
         public static Vector3 gravity = new Vector3(0, -9.81f, 0);
         internal static readonly HashSet<(Collider, Collider)> contacts = new HashSet<(Collider, Collider)>();
         static readonly HashSet<(int, int)> ignoredLayers = new HashSet<(int, int)>();
@@ -126,7 +116,7 @@ namespace UnityEngine
                 }
                 if (miss || inside || near > best) continue;
                 best = near;
-                hitInfo = new RaycastHit { collider = c, distance = near, point = origin + d * near };
+                hitInfo = new RaycastHit { collider = c };
             }
             return hitInfo.collider != null;
         }
@@ -229,7 +219,7 @@ namespace UnityEngine
         {
             foreach (Collider c in body.GetComponents<Collider>().Where(c => c.Live && !c.isTrigger))
                 foreach (Collider other in all)
-                    if (!other.isTrigger && other.gameObject != body.gameObject && Meet(c, other) && Overlap(c.Min, c.Max, other) && c.Min.y < other.Max.y && c.Center.y + c.transform.position.y > other.Max.y)
+                    if (!other.isTrigger && other.gameObject != body.gameObject && Meet(c, other) && Overlap(c.Min, c.Max, other) && c.Min.y < other.Max.y && c.transform.position.y > other.Max.y)
                         body.transform.position += new Vector3(0, other.Max.y - c.Min.y, 0);
         }
 

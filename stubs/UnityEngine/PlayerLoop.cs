@@ -33,7 +33,7 @@ namespace UnityEngine.PlayerLoop
         }
 
         /// <summary>Builds objects without waking them, then wakes the active ones, as a scene load does.</summary>
-        public static void Build(Action build)
+        internal static void Build(Action build)
         {
             int first = objects.Count;
             deferred++;

@@ -68,14 +68,14 @@ namespace UnityEngine.UI
         }
     }
 
-    public class Slider : Selectable { public float minValue, maxValue = 1f, value; }
+    public class Slider : Selectable { public float maxValue = 1f, value; }
     public class Toggle : Selectable { public bool isOn; }
 }
 
 namespace UnityEngine.EventSystems
 {
     public class BaseEventData { }
-    public class PointerEventData : BaseEventData { public Vector2 position; }
+    public class PointerEventData : BaseEventData { }
     public interface IPointerEnterHandler { void OnPointerEnter(PointerEventData eventData); }
     public interface ISelectHandler { void OnSelect(BaseEventData eventData); }
 
@@ -104,7 +104,7 @@ namespace UnityEngine.EventSystems
             GameObject over = Object.FindObjectsOfType<UI.Image>().Where(i => i.enabled && Accepts(i, point)).Select(i => i.gameObject).LastOrDefault();
             if (over == pointerOver) return;
             pointerOver = over;
-            if (over) foreach (IPointerEnterHandler h in over.GetComponents<IPointerEnterHandler>()) h.OnPointerEnter(new PointerEventData { position = point });
+            if (over) foreach (IPointerEnterHandler h in over.GetComponents<IPointerEnterHandler>()) h.OnPointerEnter(new PointerEventData());
         }
 
         static bool Accepts(UI.Image image, Vector2 point)
