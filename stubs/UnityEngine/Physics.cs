@@ -152,7 +152,7 @@ namespace UnityEngine
             Rigidbody[] bodies = all.Select(c => c.attachedRigidbody).ToArray();
             for (int i = 0; i < all.Length; i++)
                 for (int j = i + 1; j < all.Length; j++)
-                    if (all[i].gameObject != all[j].gameObject && (bodies[i] == null || bodies[i] != bodies[j]) && Meet(all[i], all[j]) && Overlap(all[i].Min, all[i].Max, all[j]))
+                    if (all[i].gameObject != all[j].gameObject && Overlap(all[i].Min, all[i].Max, all[j]) && (bodies[i] == null || bodies[i] != bodies[j]) && Meet(all[i], all[j]))
                         touching.Add(Pair(all[i], all[j]));
 
             foreach (var pair in contacts.ToArray())
