@@ -152,7 +152,8 @@ public static partial class Scenes
     }
 
     /// <summary>Two enemies on their own ground, one posted, and the AlertManager listing both. Each enemy's
-    /// vision trigger (layer 10) and the Location markers (layer 11) never meet, as the project's physics settings keep them.</summary>
+    /// vision trigger (layer 10) and the Location markers (layer 11) never meet, as the project's physics settings keep them;
+    /// the markers lie on the navmesh (y = 0), under the enemies' line of sight.</summary>
     static void Enemies(GameObject echo, GameObject player)
     {
         Physics.IgnoreLayerCollision(10, 11, true);
@@ -168,7 +169,7 @@ public static partial class Scenes
             GameObject mesh = Box("Mesh", model, x, 0.4f, 0, 0.8f, 1.8f, 0.8f, "Enemy", true, 2);
             Add<SkinnedMeshRenderer>(mesh, "sharedMaterial", Glow("Enemy"), "enabled", false);
             Add<Locatable>(mesh, "glow", Glow("Glow"), "color", new Color(1f, 0.2f, 0.2f));
-            GameObject location = Box("Location " + (i + 1), null, x, 0, 0, 1, 1, 1, trigger: true, layer: 11);
+            GameObject location = Box("Location " + (i + 1), null, x, 0, 0, 1, 0.2f, 1, trigger: true, layer: 11);
             Add<AIMovement>(enemy, "speed", 1.5f, "posted", i == 1, "location", location.transform, "alertSFX", Clip("alert", 1.5f));
             Add<AIVision>(enemy, "locatedSFX", new[] { Clip("located") }, "lostSFX", new[] { Clip("lost") });
             Add<EnemyEcho>(enemy, "moving", true, "walkSpeed", 0f, "model", model.transform);

@@ -246,13 +246,14 @@ namespace UnityEngine.AI
         }
     }
 
-    /// <summary>Moves its object toward the destination in x and z at its speed, keeping its height.</summary>
+    /// <summary>Moves its object toward the destination in x and z at its speed, keeping its height. Like the engine's,
+    /// the destination is the navmesh point closest to the one set: here that point dropped onto the plane y = 0.</summary>
     public class NavMeshAgent : Behaviour
     {
         public float speed = 3.5f;
         Vector3 target;
         bool hasPath;
-        public Vector3 destination { get => hasPath ? target : transform.position; set { target = value; hasPath = true; } }
+        public Vector3 destination { get => hasPath ? target : transform.position; set { target = new Vector3(value.x, 0f, value.z); hasPath = true; } }
         public bool SetDestination(Vector3 target) { destination = target; return true; }
 
         internal void Move(float dt)
