@@ -64,6 +64,17 @@ public class EnemyTests : Game
     }
 
     [Fact]
+    public void SearchingEnemySeesThePlayerStepBackInFrontOfIt()
+    {
+        Level(124, 0);
+        Run("frames 5\nset Player Transform position 127,0.4,0\nframes 10");
+        Assert.True(Get<AIVision>("Enemy 2").searching);
+        Run("set Player Transform position 124,0.4,0\nframes 20");
+        Assert.False(Get<AIVision>("Enemy 2").searching);
+        Assert.True(Get<AIMovement>("Enemy 2").chasing);
+    }
+
+    [Fact]
     public void TouchHurtsThenPausesAndASecondTouchCaptures()
     {
         var player = Level(116, 0);
