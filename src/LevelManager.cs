@@ -14,6 +14,7 @@ public class LevelManager : MonoBehaviour
     static bool saving;
     float timer;
     float timer2;
+    bool fading;
 
     GameObject player;
 
@@ -62,14 +63,18 @@ public class LevelManager : MonoBehaviour
                 saveCanvas.SetActive(false);
                 saving = false;
                 timer = 0;
+                timer2 = 0;
+                fading = false;
                 return;
             }
 
-            if (timer2 < 1f) {
+            if (timer2 < 1f && !fading) {
+                fading = true;
                 StartCoroutine(FadeImage(true, saveCanvas.GetComponentInChildren<Image>()));
             }
 
-            else if (timer2 > 1f) {
+            else if (timer2 > 1f && fading) {
+                fading = false;
 
                 StopAllCoroutines();
                 StartCoroutine(FadeImage(false, saveCanvas.GetComponentInChildren<Image>()));
@@ -117,10 +122,10 @@ public class LevelManager : MonoBehaviour
             for (float i = 0; i <= 1; i += Time.deltaTime) {
                 // set color with i as alpha
                 image.color = new Color(1, 1, 1, i);
-                timer2 = 0;
                 yield return null;
 
             }
+            timer2 = 0;
         }
     }
 }

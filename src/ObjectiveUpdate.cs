@@ -15,6 +15,7 @@ public class ObjectiveUpdate : MonoBehaviour
     private bool collected;
     private float timer;
     private float timer2;
+    private bool fading;
 
     private UIManager ui;
     private Image img;
@@ -48,13 +49,15 @@ public class ObjectiveUpdate : MonoBehaviour
                 Destroy(gameObject);
             }
 
-            // A new coroutine starts every frame here. The fade-in branch of FadeImage also resets
-            // timer2 to zero on each of its steps.
-            if (timer2 < 1f) {
+            // Each fade starts once: away while timer2 is below one second, then in. The fade-in
+            // resets timer2 to zero when it ends, so the notice fades away again.
+            if (timer2 < 1f && !fading) {
+                fading = true;
                 StartCoroutine(FadeImage(true, img));
             }
 
-            else if (timer2 > 1f) {
+            else if (timer2 > 1f && fading) {
+                fading = false;
 
                 StopAllCoroutines();
                 StartCoroutine(FadeImage(false, img));
@@ -95,10 +98,10 @@ public class ObjectiveUpdate : MonoBehaviour
             for (float i = 0; i <= 1; i += Time.deltaTime) {
                 // set color with i as alpha
                 image.color = new Color(1, 1, 1, i);
-                timer2 = 0;
                 yield return null;
 
             }
+            timer2 = 0;
         }
     }
 

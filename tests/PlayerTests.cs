@@ -148,6 +148,9 @@ public class PlayerTests : Game
         Assert.False(player.keycard[1].activeSelf);
         Run("frames 20");
         Assert.NotNull(Find("Save Notice"));
+        Assert.InRange(Get<UnityEngine.UI.Image>("Save Icon").color.a, 0.3f, 0.8f);
+        Run("frames 70");
+        Assert.InRange(Get<UnityEngine.UI.Image>("Save Icon").color.a, 0.6f, 0.95f);
         Assert.DoesNotContain("error", Run("frames 150"));
         Assert.Null(Find("Save Notice"));
 
@@ -172,6 +175,7 @@ public class PlayerTests : Game
         Run("axis Vertical 1\nframes 40\naxis Vertical 0\nframes 10");
         Assert.Equal(1, PlayerPrefs.GetInt("CurrentObjective"));
         Assert.NotNull(Find("Objective Notice"));
+        Assert.InRange(Get<UnityEngine.UI.Image>("Objective Notice").color.a, 0.3f, 0.85f);
         Run("frames 150");
         Assert.Null(Find("Objective Notice"));
         Assert.Null(Find("Objective Pickup"));
