@@ -56,7 +56,7 @@ public class MicrophoneInput : MonoBehaviour
         {
             if (initialized)
             {
-                initialized = false;
+                StopMic();
             }
         }
 	}

@@ -164,6 +164,10 @@ public class LevelTests : Game
         Run("frames 26");
         for (int i = 0; i < 100; i++, Run("frames 1")) seen.UnionWith(Echoes.Where(e => e.gameObject.layer == 9));
         Assert.Equal(2 * echoes, seen.Count);
+        Get<Options>("UI").microphone.isOn = false;
+        Run("frames 2");
+        Assert.Equal(0, Microphone.GetPosition(null));
+        Get<Options>("UI").microphone.isOn = true;
         Run("press Esc\nframes 100");
         Assert.DoesNotContain(Echoes, e => e.gameObject.layer == 9);
     }

@@ -220,7 +220,7 @@ namespace UnityEngine
 
 namespace UnityEngine.Audio
 {
-    /// <summary>Records a 16-bit PCM WAV file that the host names: its samples, looping, at the clip's rate.</summary>
+    /// <summary>Records a 16-bit PCM WAV file that the host names: its samples, looping, at the clip's rate, until End.</summary>
     public static class Microphone
     {
         public static string file;
@@ -241,7 +241,7 @@ namespace UnityEngine.Audio
             return clip;
         }
 
-        public static void End(string deviceName) { }
+        public static void End(string deviceName) => data = null;
 
         public static int GetPosition(string deviceName) => data == null ? 0 : (int)((Time.realtimeSinceStartup - startTime) * rate);
 
