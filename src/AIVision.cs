@@ -108,13 +108,17 @@ public class AIVision : MonoBehaviour
 
     void OnTriggerExit(Collider other)
     {
+        if(other.tag == "Player")
+        {
+            inRange = false;
+        }
+
         if(other.tag == "Player" && GetComponent<AIMovement>().chasing == true)
         {
             GetComponent<AIMovement>().chasing = false;
             nav.SetDestination(other.transform.position);
             searching = true;
             GetComponent<EnemyEcho>().walkSpeed = 0f;
-            inRange = false;
         }
     }
 }

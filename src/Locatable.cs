@@ -214,7 +214,7 @@ public class Locatable : MonoBehaviour {
                 // pinged.
                 eEcho.model.parent = eEcho.transform.GetChild(0).GetChild(0);
                 transform.parent.localPosition = new Vector3(0f, 0f, 0f);
-                transform.parent.localRotation = new Quaternion(0f, 0f, 0f, 0f);
+                transform.parent.localRotation = Quaternion.identity;
 
                 Animator animator = GetComponentInParent<Animator>();
 

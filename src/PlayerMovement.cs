@@ -305,7 +305,7 @@ public class PlayerMovement : MonoBehaviour
                     {
                         hit.transform.GetComponent<Grabbable>().PickUp(transform);
                         heldObject = hit.transform.gameObject;
-                        heldObject.transform.localRotation = new Quaternion(0, 0, 0, 0);
+                        heldObject.transform.localRotation = Quaternion.identity;
 
                         if (hit.transform.tag == "Grabbable")
                         {
@@ -397,7 +397,7 @@ public class PlayerMovement : MonoBehaviour
             }
         }
 
-        if (PlayerPrefs.GetInt("ToggleCrouch", 0) == 1)
+        if (PlayerPrefs.GetInt("ToggleCrouch", 1) == 1)
         {
             if (Input.GetButtonDown("Crouch"))
             {

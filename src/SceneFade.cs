@@ -22,11 +22,12 @@ public class SceneFade : MonoBehaviour
     // Update is called once per frame
     void Update()
     {
-        // CrossFadeAlpha is restarted every frame while a flag is set. If both flags are set, the
-        // fade-in call comes last.
+        // A set flag starts one CrossFadeAlpha and is cleared. If both flags are set, the fade-in
+        // call comes last.
         if (fadeOut == true)
         {
             img.CrossFadeAlpha(0f, 2f, false);
+            fadeOut = false;
             if (img.canvasRenderer.GetAlpha() == 0f)
             {
                 Debug.Log("CHECK");
@@ -35,6 +36,7 @@ public class SceneFade : MonoBehaviour
         if (fadeIn == true)
         {
             img.CrossFadeAlpha(1, 2f, false);
+            fadeIn = false;
         }
 
         if(LevelManager.cutSceneActive == true)
