@@ -90,7 +90,6 @@ public class AIMovement : MonoBehaviour {
             echoTimer += Time.deltaTime;
             // The chase runs at 2.2× speed. Example: speed 2 gives 4.4.
             nav.speed = speed * 2.2f;
-            EnemyEcho eEcho = GetComponent<EnemyEcho>();
             eEcho.walkSpeed = eEcho.defaultSpeed + 0.35f;
 
             // While chasing, the enemy pings itself once a second, leaving a frozen glowing
@@ -175,7 +174,7 @@ public class AIMovement : MonoBehaviour {
     {
         if(other.tag == "Check")
         {
-            if ((GetComponent<AIVision>().searchTimer > 5) && !GetComponent<AIVision>().searching.Equals(false))
+            if ((GetComponent<AIVision>().searchTimer > 5) && GetComponent<AIVision>().searching)
             {
                 checking = true;
                 // Each check trigger's parent must hold a Locker or Table below it.

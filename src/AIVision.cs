@@ -26,7 +26,7 @@ public class AIVision : MonoBehaviour
         Range();
 
         Vector3 distance = nav.destination - transform.position;
-        Debug.DrawRay(transform.position, distance * 1f, Color.green);
+        Debug.DrawRay(transform.position, distance, Color.green);
 
         if (searching)
             {

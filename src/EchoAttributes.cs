@@ -47,7 +47,7 @@ public class EchoAttributes : MonoBehaviour {
         }
         else
         {
-            eccho = Instantiate(echo, transform.position + echoOffset, rotation) as GameObject;
+            eccho = Instantiate(echo, transform.position + echoOffset, rotation);
         }
 
       

@@ -18,7 +18,7 @@ public class Keycard : MonoBehaviour {
     public void playSFX() {
 
         // The clip may be left unassigned, and then no sound plays.
-        if ((bool)clip) {
+        if (clip) {
 
             AudioSource.PlayClipAtPoint(clip, transform.position, .4f);
 

@@ -46,7 +46,7 @@ public class MicrophoneInput : MonoBehaviour
             if (!initialized && Microphone.devices.Length > 0)
             {
 
-                micName = Microphone.devices[0].ToString();
+                micName = Microphone.devices[0];
 
                 clip = Microphone.Start(micName, true, 999, 44100);
                 initialized = true;

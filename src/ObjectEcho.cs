@@ -30,9 +30,9 @@ public class ObjectEcho : MonoBehaviour {
         {
             // Tracks the top speed since the last impact and uses it as the next impact's echo
             // range. Example: a drop reaching 4 m/s gives echoRange 4.
-            if (maxVel < Mathf.Max(GetComponent<Rigidbody>().velocity.magnitude))
+            if (maxVel < GetComponent<Rigidbody>().velocity.magnitude)
             {
-                maxVel = Mathf.Max(GetComponent<Rigidbody>().velocity.magnitude);
+                maxVel = GetComponent<Rigidbody>().velocity.magnitude;
             }
         }
 

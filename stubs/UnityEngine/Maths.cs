@@ -164,12 +164,6 @@ namespace UnityEngine
     {
         public const float Infinity = float.PositiveInfinity;
         public static float Clamp(float v, float min, float max) => v < min ? min : v > max ? max : v;
-        public static float Max(params float[] values)
-        {
-            float m = float.NegativeInfinity;
-            foreach (float v in values) if (v > m) m = v;
-            return values.Length == 0 ? 0 : m;
-        }
         public static float InverseLerp(float a, float b, float v) => a == b ? 0f : Clamp((v - a) / (b - a), 0f, 1f);
     }
 
