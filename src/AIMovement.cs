@@ -154,8 +154,9 @@ public class AIMovement : MonoBehaviour {
 
         if(other.tag == "Echo")
         {
-            // Only the enemy whose name matches AlertManager.name reacts to an alerting echo.
-            if ((other.GetComponent<SpawnEcho>().alert) && (AlertManager.name == transform.name))
+            // Only the enemy whose name matches AlertManager.nearestEnemy reacts to an alerting
+            // echo.
+            if ((other.GetComponent<SpawnEcho>().alert) && (AlertManager.nearestEnemy == transform.name))
             {
                 // The alert sound does not replay until the previous clip's length has passed.
                 // Example: a 1.5 s clip at t=10 blocks until 11.5.

@@ -3,7 +3,7 @@ using UnityEngine;
 public class AlertManager : MonoBehaviour
 {
     public PointDistance[] enemies;
-    public static string name;
+    public static string nearestEnemy;
     public bool disableEnemies;
 
     // Update is called once per frame
@@ -18,7 +18,7 @@ public class AlertManager : MonoBehaviour
             }
             
             int lowestPoint = LowestPoint(distances);
-            name = enemies[lowestPoint].name;
+            nearestEnemy = enemies[lowestPoint].name;
         }
         else
         {

@@ -31,7 +31,7 @@ public class EchoAttributes : MonoBehaviour {
     public bool destroyOnTimer;
     public bool noCollider;
 
-    GameObject eccho;
+    GameObject spawnedEcho;
 
     public void Spawn(){
         // Combines this object's facing with the prefab's own rotation.
@@ -39,30 +39,30 @@ public class EchoAttributes : MonoBehaviour {
 
         if(useParent){
             // A parented echo moves along with this object.
-            eccho = Instantiate(echo, transform.position + echoOffset, rotation, transform);
+            spawnedEcho = Instantiate(echo, transform.position + echoOffset, rotation, transform);
         }
         else if (useDefaultRotation)
         {
-            eccho = Instantiate(echo, transform.position + echoOffset, echo.transform.rotation);
+            spawnedEcho = Instantiate(echo, transform.position + echoOffset, echo.transform.rotation);
         }
         else
         {
-            eccho = Instantiate(echo, transform.position + echoOffset, rotation);
+            spawnedEcho = Instantiate(echo, transform.position + echoOffset, rotation);
         }
 
       
         if (ignoreLayer){
             // Puts the echo on layer 9 instead of the prefab's layer.
-            eccho.layer = 9;
+            spawnedEcho.layer = 9;
         }
         if (noCollider)
         {
-            eccho.GetComponent<SphereCollider>().enabled = false;
+            spawnedEcho.GetComponent<SphereCollider>().enabled = false;
         }
 
         // These values must be set before SpawnEcho.Start, which runs after Instantiate returns
         // and reads mat, size, aspect and farClip.
-        SpawnEcho script = eccho.GetComponent<SpawnEcho>();
+        SpawnEcho script = spawnedEcho.GetComponent<SpawnEcho>();
 
         script.speed = echoSpeed;
         script.maxRange = echoRange;

@@ -15,7 +15,7 @@ public class Options : MonoBehaviour
     private UIManager ui;
     private Text mouseX, mouseY, volume, micvolume;
     public static bool active;
-    public static bool pa = false;
+    public static bool returnedToPause = false;
 
     public Material[] mat;
     public Texture tex1, tex2;
@@ -133,16 +133,17 @@ public class Options : MonoBehaviour
     {
         ui.options.SetActive(false);
         active = false;
-        // pa makes this return to pause run once per close, and Pause sets pa back to false after
-        // options open. Clearing op lets Pause select the options entry again next time.
-        if (Pause.gamePaused && pa == false)
+        // returnedToPause makes this return to pause run once per close, and Pause sets it back
+        // to false after options open. Clearing optionsSelected lets Pause select the options
+        // entry again next time.
+        if (Pause.gamePaused && returnedToPause == false)
         {
-            Pause.op = false;
+            Pause.optionsSelected = false;
             ui.pause.SetActive(true);
             ui.es.SetSelectedGameObject(ui.pause.transform.GetChild(1).gameObject);
             ui.es.firstSelectedGameObject = ui.pause.transform.GetChild(1).gameObject;
 
-            pa = true;
+            returnedToPause = true;
         }
     }
 

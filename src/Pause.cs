@@ -1,14 +1,14 @@
 using UnityEngine;
 
 /// <summary>
-/// gamePaused and op are static so Options and other scripts can read them.
+/// gamePaused and optionsSelected are static so Options and other scripts can read them.
 /// </summary>
 public class Pause : MonoBehaviour
 {
 
     private UIManager ui;
     public static bool gamePaused = false;
-    public static bool op = false;
+    public static bool optionsSelected = false;
     // Use this for initialization
     void Start()
     {
@@ -43,13 +43,13 @@ public class Pause : MonoBehaviour
             UnPause();
         }
 
-        // Runs once after options open. op stays true until CloseOptions clears it.
-        if(Options.active && op == false)
+        // Runs once after options open. optionsSelected stays true until CloseOptions clears it.
+        if(Options.active && optionsSelected == false)
         {
-            Options.pa = false;
+            Options.returnedToPause = false;
             ui.es.SetSelectedGameObject(ui.options.transform.GetChild(1).gameObject);
             ui.es.firstSelectedGameObject = ui.options.transform.GetChild(1).gameObject;
-            op = true;
+            optionsSelected = true;
         }
     }
 

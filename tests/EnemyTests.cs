@@ -121,7 +121,7 @@ public class EnemyTests : Game
     public void AlertingEchoSendsTheNearestEnemyWithOneAlertSound()
     {
         Level(0, 0);
-        Assert.Equal("Enemy 1", AlertManager.name);
+        Assert.Equal("Enemy 1", AlertManager.nearestEnemy);
         Vector3 enemy = Pos("Enemy 1");
         string output = Run("set Crate EchoAttributes echoRange 9\nset Crate Transform position " + At(enemy + new Vector3(8, 0, 0)) + "\nframes 30\nset Crate ObjectEcho spawnOnce true\nframes 20\nset Crate ObjectEcho spawnOnce true\nframes 20");
         Assert.Contains("Enemy 1 ALERTED", output);
@@ -130,7 +130,7 @@ public class EnemyTests : Game
         Assert.Contains("audio: alert", Run("frames 60\nset Crate ObjectEcho spawnOnce true\nframes 20"));
 
         Run("set Player Transform position 118,0.4,0\nframes 2");
-        Assert.Equal("Enemy 2", AlertManager.name);
+        Assert.Equal("Enemy 2", AlertManager.nearestEnemy);
         Run("set \"Alert Manager\" AlertManager disableEnemies true\nframes 1");
         Assert.Null(Find("Enemy 1"));
         Assert.Null(Find("Enemy 2"));
