@@ -213,7 +213,7 @@ public class Locatable : MonoBehaviour {
                 // transform. This undoes the detach and animator freeze done when the enemy was
                 // pinged.
                 eEcho.model.parent = eEcho.transform.GetChild(0).GetChild(0);
-                transform.parent.localPosition = new Vector3(0f, 0f, 0f);
+                transform.parent.localPosition = Vector3.zero;
                 transform.parent.localRotation = Quaternion.identity;
 
                 Animator animator = GetComponentInParent<Animator>();

@@ -3,9 +3,9 @@ using UnityEngine;
 public class MoveAndRotate : MonoBehaviour
 {
     [SerializeField]
-    Vector3 movementVector = new Vector3(0f, 0f, 0f);
+    Vector3 movementVector = Vector3.zero;
     [SerializeField]
-    Vector3 rotationVector = new Vector3(0f, 0f, 0f);
+    Vector3 rotationVector = Vector3.zero;
     [SerializeField]
     float scale = 1;
     [SerializeField]

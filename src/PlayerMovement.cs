@@ -212,8 +212,8 @@ public class PlayerMovement : MonoBehaviour
                     transform.GetChild(1).gameObject.SetActive(false);
                     col.enabled = false;
                     rig.useGravity = false;
-                    rig.velocity = new Vector3(0, 0, 0);
-                    rig.angularVelocity = new Vector3(0, 0, 0);
+                    rig.velocity = Vector3.zero;
+                    rig.angularVelocity = Vector3.zero;
                     playerMovementEnabled = false;
                     locker = hit.transform.gameObject;
                     hiding = true;

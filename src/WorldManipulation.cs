@@ -39,7 +39,7 @@ public class WorldManipulation : MonoBehaviour
 
         // This overwrites the serialized values, so Inspector edits take effect only when changed
         // during play.
-        gravity = new Vector3(0, -10, 0);
+        gravity = defaultGravity;
         gameSpeed = 1f;
         
         player = GameObject.Find("Player");
